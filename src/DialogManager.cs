@@ -6,6 +6,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
 using System.IO;
+using SpeechLib;
 
 namespace VoiceBrowser
 {
@@ -17,6 +18,7 @@ namespace VoiceBrowser
 	{
 		//	 데이터 멤버
 		private string strRecognitionResult = string.Empty;
+		private SpVoice oSpVoice = new SpVoice();
 
 		/// <summary>
 		/// Static, so every DialogManager instance shares one state; FindGrammar also resets its
@@ -395,6 +397,7 @@ namespace VoiceBrowser
 				// The body is always decoded with code page 949, whatever the response declares.
 				StreamReader sReader    = new StreamReader(hWebResponse.GetResponseStream(), Encoding.GetEncoding(949));				
 				strReceivedHtml			= sReader.ReadToEnd();
+				sReader.Close();
 			}
 			catch(System.Exception)
 			{
@@ -405,6 +408,7 @@ namespace VoiceBrowser
 
 		public void CallTTS(string strMessage)
 		{
+			oSpVoice.Speak(strMessage, SpeechVoiceSpeakFlags.SVSFlagsAsync);
 		}
 		
 		//	보이스XML 추출 함수
@@ -423,9 +427,9 @@ namespace VoiceBrowser
 			Regex myEnd                 = new Regex(strEnd, RegexOptions.Compiled | RegexOptions.IgnoreCase);
 			Match matchEnd              = myEnd.Match(strHTMLDocument);
 
-			// Assumes both tags exist with the start before the end; the closing tag is excluded,
+			// Assumes both tags exist with the start before the end; the closing tag is included,
 			// and a missing tag gives index 0 and can make Substring throw.
-			string strExtractedVoiceXml = strHTMLDocument.Substring(matchStart.Index, matchEnd.Index - matchStart.Index);
+			string strExtractedVoiceXml = strHTMLDocument.Substring(matchStart.Index, matchEnd.Index + matchEnd.Length - matchStart.Index);
 
 			return strExtractedVoiceXml;
 		}
@@ -435,12 +439,13 @@ namespace VoiceBrowser
 		//	출력 : 없음
 		public void SendVoiceXmlToVoiceXMLForm(XmlDocument voiceXML)
 		{
-			
+			generator.oVoiceXMLForm.txtVoiceXml.Text = voiceXML.OuterXml;
 		}
 
 		//	메시지 전송
 		public void SendMessageToVUIForm(string strMessage)
 		{
+			generator.oVUIForm.txtVUI.AppendText(strMessage);
 		}
 	}
 }

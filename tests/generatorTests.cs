@@ -103,6 +103,8 @@ namespace VoiceBrowser.Tests
 			Say("News");
 			Assert.Equal("음성 포털입니다.\r\nnews 또는 weather 라고 말씀하세요.\r\n오늘의 뉴스입니다.\r\n", VUI());
 			Assert.Equal(new object[] { "headlines" }, Phrases());
+			Go("menu");
+			Assert.EndsWith("오늘의 뉴스입니다.\r\n음성 포털입니다.\r\nnews 또는 weather 라고 말씀하세요.\r\n", VUI());
 		}
 
 		[Fact]

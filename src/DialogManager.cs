@@ -88,6 +88,8 @@ namespace VoiceBrowser
 
 						if (strNextMessageIndex != string.Empty)
 						{
+							// The goto target's phrases replace those of the field just answered.
+							arrRule.Clear();
 							xmlFirstElementNodes = FindNodesOfField(xmlChildNodes[0].ChildNodes,
 								int.Parse(strNextMessageIndex),	ref arrRule, strRecognitionMessage);
 							// The prompt of the goto target replaces any prompt already taken from
@@ -250,11 +252,11 @@ namespace VoiceBrowser
 
 			for(int i = 0; i < xmlChildNodes.Count; i++)
 			{
-				// The array is reallocated on every child, so the result reflects only the last if
+				// The array is reallocated on every if, so the result reflects only the last if
 				// examined unless a match breaks the loop.
-				xmlElementForSearching          = new XmlNode[xmlChildNodes[i].ChildNodes.Count];
 				if (xmlChildNodes[i].Name.ToLower() == "if")
 				{
+					xmlElementForSearching          = new XmlNode[xmlChildNodes[i].ChildNodes.Count];
 					// The condition is expected to hold a quoted literal, for example
 					// cond="x=='news'" splits to give "news" at index 1; no quote throws.
 					string[] arrStr             = xmlChildNodes[i].Attributes[0].Value.Split( new char[] {'\''} );
@@ -291,7 +293,7 @@ namespace VoiceBrowser
 		public XmlNode[] FindNodesOfElseIf(XmlNodeList xmlChildNodes, string strRecognitionMessage, ref string strNextMessage)
 		{
 			// Unlike the if branch, an elseif or else branch takes the siblings after it, not its
-			// own children.
+			// own children; an elseif branch ends at the next elseif or else.
 			XmlNode[] xmlElementForSearching = new XmlNode[xmlChildNodes.Count];
 
 			for(int i = 0; i < xmlChildNodes.Count; i++)
@@ -303,7 +305,7 @@ namespace VoiceBrowser
 					{
 						strNextMessage			= FindChildNodesOfPormpt(xmlChildNodes[i].ChildNodes);						
 						//	이 조건에 해당한 자식 노드들을 배열에 넣기
-						for (int j = i + 1; j < xmlChildNodes.Count; j++)
+						for (int j = i + 1; j < xmlChildNodes.Count && xmlChildNodes[j].Name.ToLower() != "elseif" && xmlChildNodes[j].Name.ToLower() != "else"; j++)
 						{
 							xmlElementForSearching[j - (i + 1)]    = xmlChildNodes[j];
 						}
@@ -389,15 +391,17 @@ namespace VoiceBrowser
 			//	페이지에서 다 받아내지 못했을 때를 대비해서...
 			string strReceivedHtml		= strUri;
 
-			// On failure the URI itself is returned, so callers always get a string.
-			HttpWebRequest hWebRequest	= (HttpWebRequest)WebRequest.Create(strUri);
+			// On any failure, a malformed address included, the URI itself is returned, so callers
+			// always get a string.
 			try
 			{
-				HttpWebResponse hWebResponse = (HttpWebResponse)hWebRequest.GetResponse();
+				HttpWebRequest hWebRequest	= (HttpWebRequest)WebRequest.Create(strUri);
 				// The body is always decoded with code page 949, whatever the response declares.
-				StreamReader sReader    = new StreamReader(hWebResponse.GetResponseStream(), Encoding.GetEncoding(949));				
-				strReceivedHtml			= sReader.ReadToEnd();
-				sReader.Close();
+				using (HttpWebResponse hWebResponse = (HttpWebResponse)hWebRequest.GetResponse())
+				using (StreamReader sReader    = new StreamReader(hWebResponse.GetResponseStream(), Encoding.GetEncoding(949)))
+				{
+					strReceivedHtml			= sReader.ReadToEnd();
+				}
 			}
 			catch(System.Exception)
 			{

@@ -21,9 +21,11 @@ namespace VoiceBrowser.Tests
 			+ "<prompt>음성 포털입니다.</prompt>"
 			+ "<field name=\"menu\"><prompt>news 또는 weather 라고 말씀하세요.</prompt>"
 			+ "<grammar root=\"menus\"><rule id=\"menus\"><one-of><item>news</item><item>weather</item></one-of></rule></grammar>"
+			+ "<grammar root=\"news\">sports</grammar>"
 			+ "<filled><if cond=\"menu=='news'\"><prompt>뉴스로 갑니다.</prompt><goto nextitem=\"news\"/>"
+			+ "<elseif cond=\"menu=='help'\"><prompt>도움말입니다.</prompt></elseif>"
 			+ "<elseif cond=\"menu=='weather'\"><prompt>날씨로 갑니다.</prompt></elseif><link next=\"{0}weather\"/>"
-			+ "<else><prompt>다시 말씀하세요.</prompt></else></if></filled></field>"
+			+ "<else><prompt>다시 말씀하세요.</prompt></else></if><!-- 끝 --></filled></field>"
 			+ "<field name=\"news\"><prompt>오늘의 뉴스입니다.</prompt><grammar root=\"news\">headlines</grammar></field>"
 			+ "</form></vxml></XML></body></html>";
 		const string strWeather = "<XML id=\"weather\"><vxml><form><field name=\"weather\"><prompt>맑습니다.</prompt></field></form></vxml></XML>";
@@ -127,9 +129,11 @@ namespace VoiceBrowser.Tests
 		}
 
 		[Fact]
-		public void AnswerThatElseTakesStaysInField()
+		public void BranchWithoutGotoOrLinkStaysInField()
 		{
 			Go("menu");
+			Say("help");
+			Assert.EndsWith("도움말입니다.\r\n", VUI());
 			Say("sports");
 			Say("");
 			Assert.EndsWith("다시 말씀하세요.\r\n음성 포털입니다.\r\nnews 또는 weather 라고 말씀하세요.\r\n", VUI());
@@ -145,6 +149,15 @@ namespace VoiceBrowser.Tests
 			Go("plain");
 			Assert.Same(xmlMenu, generator.oVoiceXml);
 			Assert.Equal(strShown, VUI());
+
+			//	주소가 URI가 아니면 GetWebPage의 메시지 박스가 뜬다: 타이머로 닫는다.
+			Timer oTimer = new Timer();
+			oTimer.Tick += delegate { foreach (Form oForm in new System.Collections.ArrayList(Application.OpenForms)) if (oForm.Modal) oForm.Close(); };
+			oTimer.Start();
+			oGenerator.Controls["txtAddress"].Text = "menu";
+			((Button)oGenerator.Controls["btnGo"]).PerformClick();
+			oTimer.Stop();
+			Assert.Same(xmlMenu, generator.oVoiceXml);
 		}
 	}
 }

@@ -94,14 +94,14 @@ namespace VoiceBrowser
 								int.Parse(strNextMessageIndex),	ref arrRule, strRecognitionMessage);
 							// The prompt of the goto target replaces any prompt already taken from
 							// the matched if branch.
-							strSendingMessage = FindChildNodesOfPormpt(xmlFirstElementNodes);
+							strSendingMessage = FindChildNodesOfPrompt(xmlFirstElementNodes);
 						}
 					}
 					else
 					{
 						// Form-level prompts come first, then the field's own prompts.
-						strSendingMessage = FindChildNodesOfPormpt(xmlChildNodes[0].ChildNodes);
-						strSendingMessage += FindChildNodesOfPormpt(xmlFirstElementNodes);
+						strSendingMessage = FindChildNodesOfPrompt(xmlChildNodes[0].ChildNodes);
+						strSendingMessage += FindChildNodesOfPrompt(xmlFirstElementNodes);
 						strNextMessageIndex = strCurrentState;
 					}
 				}
@@ -121,15 +121,15 @@ namespace VoiceBrowser
 		}
 
 		//	여러개의 field에서 goto다음 항목이 현재 field의 왔는지 검사하는 함수. 
-		public int SearchNextIndex(string strNextItem, XmlNodeList xmlChileNodes)
+		public int SearchNextIndex(string strNextItem, XmlNodeList xmlChildNodes)
 		{
 			//  다음 항목을 검색할 인덱스
 			int nIndex		= 0;
-			for (int i = 0; i < xmlChileNodes.Count; i++)
+			for (int i = 0; i < xmlChildNodes.Count; i++)
 			{
 				// Every field child must carry a name attribute; the comparison with strNextItem
 				// is case-sensitive.
-				if (xmlChileNodes[i].Name.ToLower() == "field" && xmlChileNodes[i].Attributes["name"].Value == strNextItem)
+				if (xmlChildNodes[i].Name.ToLower() == "field" && xmlChildNodes[i].Attributes["name"].Value == strNextItem)
 				{					
 					nIndex	= i;
 					break;
@@ -232,7 +232,7 @@ namespace VoiceBrowser
 		//	prompt element 발견하면 strMessage에 덧 붙인다.
 		//	입력 : 노드 리스트
 		//	출력 : 현재 선택된 순서(index)
-		public string FindChildNodesOfPormpt(XmlNodeList xmlChildNodes)
+		public string FindChildNodesOfPrompt(XmlNodeList xmlChildNodes)
 		{
 			string strMessage           = string.Empty;
 			for (int i = 0; i < xmlChildNodes.Count; i++)
@@ -264,7 +264,7 @@ namespace VoiceBrowser
 					if (arrStr[1].ToLower() == strRecognitionMessage)
 					{
 						//	이 조건에 해당한 prompt를 만들기 위해
-						strNextMessage          = FindChildNodesOfPormpt(xmlChildNodes[i].ChildNodes);
+						strNextMessage          = FindChildNodesOfPrompt(xmlChildNodes[i].ChildNodes);
 						//	이 조건에 해당한 자식 노드들을 배열에 넣기
 						for (int j = 0; j < xmlChildNodes[i].ChildNodes.Count; j++)
 						{
@@ -303,7 +303,7 @@ namespace VoiceBrowser
 					string[] arrStr             = xmlChildNodes[i].Attributes[0].Value.Split( new char[] {'\''} );
 					if (arrStr[1].ToLower() == strRecognitionMessage)
 					{
-						strNextMessage			= FindChildNodesOfPormpt(xmlChildNodes[i].ChildNodes);						
+						strNextMessage			= FindChildNodesOfPrompt(xmlChildNodes[i].ChildNodes);						
 						//	이 조건에 해당한 자식 노드들을 배열에 넣기
 						for (int j = i + 1; j < xmlChildNodes.Count && xmlChildNodes[j].Name.ToLower() != "elseif" && xmlChildNodes[j].Name.ToLower() != "else"; j++)
 						{
@@ -314,7 +314,7 @@ namespace VoiceBrowser
 				}
 				else if(xmlChildNodes[i].Name.ToLower() == "else")
 				{
-					strNextMessage			= FindChildNodesOfPormpt(xmlChildNodes[i].ChildNodes);
+					strNextMessage			= FindChildNodesOfPrompt(xmlChildNodes[i].ChildNodes);
 					// A later else overrides an earlier elseif match only if that match did not
 					// break; the array has one spare slot, left null.
 					xmlElementForSearching  = new XmlNode[xmlChildNodes.Count - i];

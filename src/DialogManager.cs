@@ -108,10 +108,8 @@ namespace VoiceBrowser
 
 				// If no field was found, the state still gets replaced, with empty prompt and next
 				// index.
-				ProcessState procState  = new ProcessState(strRecognitionMessage, strSendingMessage,
+				structProcessState      = new ProcessState(strRecognitionMessage, strSendingMessage,
 					strLink, strCurrentState, strNextMessageIndex, arrRule);
-
-				structProcessState      = procState;
 			}
 		}
 
@@ -166,7 +164,6 @@ namespace VoiceBrowser
 			bool    bIsRule		= false;
 
 			int     nIndexOfChild           = 0;
-			string  strNextMessage			= string.Empty;
 
 			// An empty result selects the grammar whose root is "menus".
 			if (strRecognitionMessage == string.Empty)
@@ -186,8 +183,7 @@ namespace VoiceBrowser
 					{
 						// For a plain grammar the first child's text value is the single accepted
 						// phrase.
-						strNextMessage		 = xmlNodeList[nIndexOfChild].FirstChild.Value;
-						arrRule.Add(strNextMessage);
+						arrRule.Add(xmlNodeList[nIndexOfChild].FirstChild.Value);
 					}
 					else
 					{
@@ -205,8 +201,7 @@ namespace VoiceBrowser
 		{
 			for (int i = 0; i < xmlNodeList.Count; i++)
 			{
-				string strNextRegExp		= xmlNodeList[i].InnerText;
-				arrRule.Add(strNextRegExp);
+				arrRule.Add(xmlNodeList[i].InnerText);
 			}
 		}
 
@@ -433,9 +428,7 @@ namespace VoiceBrowser
 
 			// Assumes both tags exist with the start before the end; the closing tag is included,
 			// and a missing tag gives index 0 and can make Substring throw.
-			string strExtractedVoiceXml = strHTMLDocument.Substring(matchStart.Index, matchEnd.Index + matchEnd.Length - matchStart.Index);
-
-			return strExtractedVoiceXml;
+			return strHTMLDocument.Substring(matchStart.Index, matchEnd.Index + matchEnd.Length - matchStart.Index);
 		}
 	
 		//	보이스XML 전송 함수

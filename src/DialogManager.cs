@@ -334,9 +334,6 @@ namespace VoiceBrowser
 			{
 				if (xmlChildNodes[i].Name.ToLower() == "filled")
 				{
-					// This allocation is immediately replaced by FindNodesOfIf's result, which may
-					// be null.
-					xmlElementForSearching	= new XmlNode[xmlChildNodes[i].ChildNodes.Count];
 					xmlElementForSearching	= FindNodesOfIf(xmlChildNodes[i].ChildNodes, strRecognitionMessage, ref strNextMessage);
 					break;
 				}
